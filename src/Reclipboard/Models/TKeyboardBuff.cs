@@ -91,10 +91,11 @@ namespace Reclipboard.Models {
             IsAltKey = keySts == TMouseUpDown.mkDOWN;
             break;
           }
-        // Any other key between the two Ctrl releases clears the count, so Ctrl, A, Ctrl does not
-        // fire.
+        // Any other key between the two Ctrl releases clears the count and the last release time,
+        // so Ctrl, A, Ctrl does not fire.
         default: {
             _CtlCount = 0;
+            _CtlInterval = TDateTimeUtils.DateTimeZero;
             break;
           }
       }

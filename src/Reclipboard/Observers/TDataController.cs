@@ -99,10 +99,9 @@ namespace Reclipboard.Observers
                     TFileUtils.StrToFileOut(_LocalJson.MyJsonPath, list1);
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                // Rethrowing with "throw e" resets the stack trace.
-                throw e;
+                throw;
             }
         }
         public string _LocalAppPath

@@ -116,6 +116,13 @@ namespace Retool.Utils
             }
         }
 
+        /// <summary>
+        /// Log type. tError writes the log as output flag 1 does.
+        /// </summary>
+        public enum TType { tError = 1 }
+
+        public static void Append(string logMsg, TType logType) => Append(logMsg, (int)logType);
+
         /// <param name="logMsg">log message</param>
         /// <param name="logOutFlg">Output flag 0: Exit output flag 1: Output 2: Console only </param>
         public static void Append(string logMsg, int logOutFlg)
