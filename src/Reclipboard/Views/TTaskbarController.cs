@@ -4,7 +4,6 @@ using Reclipboard.Resources;
 using Retool.Utils;
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace Reclipboard.Views
