@@ -10,6 +10,27 @@ namespace Reclipboard.Tests
 {
     public class FmSettingTests
     {
+        /// <summary>
+        /// Opens the dialog on dc, lets edit change it, then presses OK.
+        /// </summary>
+        static void OkDialog(TDataController dc, Action<TFmSetting> edit)
+        {
+            var fm = new TFmSetting { _DataController = dc, _Setting = new TSetting() };
+            object? loadSender = null;
+            fm.OnLoad += (s, e) => loadSender = s;
+            fm.Show();
+            try
+            {
+                Assert.Same(fm, loadSender);
+                edit(fm);
+                fm.btnOK.PerformClick();
+            }
+            finally
+            {
+                fm.Dispose();
+            }
+        }
+
         [Fact]
         public void OK_SavesCountAndPattern_AndAppliesTemplateChanges()
         {
@@ -18,14 +39,10 @@ namespace Reclipboard.Tests
             dc.InsertClipOrTemplate("keep", keepDate, tTemplate);
             dc.InsertClipOrTemplate("drop", dropDate, tTemplate);
             dc._LocalJson.MyJsonPath = dir + "local.json";
+            dc._LastClipText = "on the clipboard";
 
-            var fm = new TFmSetting { _DataController = dc, _Setting = new TSetting() };
-            object? loadSender = null;
-            fm.OnLoad += (s, e) => loadSender = s;
-            fm.Show();
-            try
+            OkDialog(dc, fm =>
             {
-                Assert.Same(fm, loadSender);
                 Assert.Equal(new object[] { "drop", "keep" }, fm.lbTemplate.Items.Cast<object>());
                 fm.nudCount.Value = 3;
                 fm.cbShortcut.SelectedIndex = 1;
@@ -38,21 +55,30 @@ namespace Reclipboard.Tests
                 fm.btnRemove.PerformClick();
                 fm.tbTemplate.Text = "added";
                 fm.btnAdd.PerformClick();
+                fm.tbTemplate.Text = "added two";
+                fm.btnAdd.PerformClick();
                 fm.tbTemplate.Text = "";
                 fm.btnAdd.PerformClick();       // an empty template is not stored
-                fm.btnOK.PerformClick();
-            }
-            finally
-            {
-                fm.Dispose();
-            }
+            });
 
             var json = File.ReadAllText(dc._LocalJson.MyJsonPath);
             Assert.Contains("\"visualized_data_count\":3", json);
             Assert.Contains("\"shortcut_ptn\":1", json);
             var templates = dc.GetClipboardAndTemplateList(TestEnv.TemplateTable);
-            Assert.Equal(new[] { "added", "kept" }, templates.Select(t => t.Item1));
-            Assert.Equal(keepDate, templates[1].Item2);
+            Assert.Equal(new[] { "added two", "added", "kept" }, templates.Select(t => t.Item1));
+            Assert.Equal(keepDate, templates[2].Item2);
+            Assert.Equal("on the clipboard", dc._LastClipText);
+
+            // Two templates added in one OK: changing one and removing the other touch only that one.
+            OkDialog(dc, fm =>
+            {
+                fm.lbTemplate.SelectedIndex = 1;
+                fm.tbTemplate.Text = "added changed";
+                fm.btnModify.PerformClick();
+                fm.lbTemplate.SelectedIndex = 0;
+                fm.btnRemove.PerformClick();
+            });
+            Assert.Equal(new[] { "added changed", "kept" }, dc.GetClipboardAndTemplateList(TestEnv.TemplateTable).Select(t => t.Item1));
         }
 
         [Fact]

@@ -56,6 +56,8 @@ namespace Reclipboard.Tests
                 TestEnv.Pump(3000, () => !File.Exists(oldLog));
                 Assert.False(File.Exists(oldLog));
                 Assert.True(File.Exists(newLog));
+                // The table check at start reads sqlite_master's integer columns without an error.
+                Assert.DoesNotContain(Directory.GetFiles(dir + "log/").SelectMany(File.ReadAllLines), l => l.Contains("KeyValuePair"));
             }
             finally
             {
@@ -80,6 +82,61 @@ namespace Reclipboard.Tests
                 Clipboard.Clear();
                 TestEnv.Pump(1300);
                 Assert.Single(dc.GetClipboardAndTemplateList(TestEnv.Table, 0));
+            }
+            finally
+            {
+                observer.Close();
+            }
+        }
+
+        /// <summary>
+        /// A key event as the keyboard hook hands it to the observer.
+        /// </summary>
+        static void Key(TMainObserver observer, int vkCode, bool up)
+        {
+            var keyboard = typeof(TMainObserver).GetField("_InterceptKeyboard", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(observer);
+            var lParam = System.Runtime.InteropServices.Marshal.AllocHGlobal(4);
+            try
+            {
+                System.Runtime.InteropServices.Marshal.WriteInt32(lParam, vkCode);
+                typeof(TInterceptKeyboard).GetMethod("HookEvent", BindingFlags.NonPublic | BindingFlags.Instance)!
+                    .Invoke(keyboard, new object[] { up ? TWin32Api.WM_KEYUP : TWin32Api.WM_KEYDOWN, lParam });
+            }
+            finally
+            {
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(lParam);
+            }
+        }
+
+        [Fact]
+        public void CtrlC_StoresANewTextAtOnce_AndCAfterOneCtrlStoresNothingMore()
+        {
+            const int CTRL = 162, KEY_C = 67;
+            var dir = TestEnv.NewDir();
+            var dc = new TDataController(TestEnv.WriteConfig(dir));
+            string delta = "delta " + Guid.NewGuid(), epsilon = "epsilon " + Guid.NewGuid();
+            Clipboard.SetText(delta);
+            var observer = Start(dir);
+            try
+            {
+                TestEnv.Pump(3000, () => Count(dc, delta) > 0);
+                Key(observer, CTRL, false);
+                Key(observer, CTRL, true);
+                for (int i = 0; i < 2; i++)
+                {
+                    Key(observer, KEY_C, false);
+                    Key(observer, KEY_C, true);
+                }
+                Assert.Equal(1, Count(dc, delta));
+
+                Clipboard.SetText(epsilon);
+                Key(observer, CTRL, false);
+                Key(observer, KEY_C, false);
+                Key(observer, KEY_C, true);
+                Assert.Equal(1, Count(dc, epsilon));    // before the timer's next tick
+                Key(observer, CTRL, true);
+                TestEnv.Pump(1300);
+                Assert.Equal(1, Count(dc, epsilon));
             }
             finally
             {

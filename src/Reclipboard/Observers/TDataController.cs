@@ -276,7 +276,7 @@ namespace Reclipboard.Observers
             try
             {
                 var name = r.GetName(fieldNum);
-                var val = r.GetString(fieldNum);
+                var val = Convert.ToString(r.GetValue(fieldNum));
                 return new KeyValuePair<string, string>(name, val);
             }
             catch (Exception r2)
@@ -415,7 +415,7 @@ namespace Reclipboard.Observers
         public int InsertClipOrTemplate(string clipText, DateTime insdate, TTableClipOrTemplateMode mode)
         {
             if (clipText.Length == 0) return -1;
-            _LastClipText = clipText;
+            if (mode == TTableClipOrTemplateMode.tClip) _LastClipText = clipText;
             // テーブル ClipOrTemplate Write to Table InsertClipRec
             var sql = "INSERT INTO " + _TableName + "(clip_text, ins_datetime) ";
             if (mode == TTableClipOrTemplateMode.tTemplate)

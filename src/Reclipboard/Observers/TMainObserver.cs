@@ -289,14 +289,16 @@ namespace Reclipboard.Observers
                         if (_KeyboardBuff.IsCtrlKey)
                         {
                             string s = System.Windows.Forms.Clipboard.GetText();
-                            // Ctrl+C is recorded as soon as the C key is released. The timer then
-                            // sees the same text and skips it.
-                            _DataController.InsertClipOrTemplate(s, TDateTimeUtils.Now(), TDataController.TTableClipOrTemplateMode.tClip);
+                            // Ctrl+C is recorded as soon as the C key is released. IsCtrlKey stays
+                            // set after a single Ctrl release, so a text already stored is skipped,
+                            // as the timer does.
+                            if (_DataController._LastClipText != s)
+                            {
+                                _DataController.InsertClipOrTemplate(s, TDateTimeUtils.Now(), TDataController.TTableClipOrTemplateMode.tClip);
+                            }
                         }
                     }
                 }
-                // The modifier state is updated after the C check, so releasing C still sees Ctrl
-                // as held.
                 _KeyboardBuff.KeyCtrlShiftChange(e.KeyCode, TKeyboardBuff.TMouseUpDown.mkUP);
             }
             catch (Exception) { }

@@ -126,12 +126,18 @@ namespace Reclipboard.Views
                 if (_DataController == null) return;
                 _DataController._LocalJson.VisualizedDataCount = (int)nudCount.Value;
                 _DataController._LocalJson.ShortcutPtnInt = cbShortcut.SelectedIndex;
+                // Rows are updated and removed by ins_datetime, so each add gets its own: one second
+                // after the newest stored template, and after the add before it.
+                var insDate = TDateTimeUtils.Now();
+                var newest = _DataController.GetClipboardAndTemplateList(_DataController._TemplateStrTableName, 1);
+                if (newest.Count > 0 && newest[0].Item2.AddSeconds(1) > insDate) insDate = newest[0].Item2.AddSeconds(1);
                 foreach (var t in _TemplateChanges)
                 {
                     switch (t._Mode)
                     {
                         case TTemplateClipAddModifyMode.mAdd:
-                            _DataController.InsertClipOrTemplate(t._ClipText, TDateTimeUtils.DateTimeZero, TDataController.TTableClipOrTemplateMode.tTemplate);
+                            _DataController.InsertClipOrTemplate(t._ClipText, insDate, TDataController.TTableClipOrTemplateMode.tTemplate);
+                            insDate = insDate.AddSeconds(1);
                             break;
                         case TTemplateClipAddModifyMode.mModify:
                             _DataController.TemplateStrUpdate(t._ClipText, t._InsDate);
