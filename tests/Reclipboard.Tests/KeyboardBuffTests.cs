@@ -19,6 +19,7 @@ namespace Reclipboard.Tests
             var buff = new TKeyboardBuff();
             int fired = 0;
             buff.OnCtlCtl += (s, e) => fired++;
+            buff.OnEscapeKey += (s, e) => { };  // as TMainObserver attaches it
             foreach (var (key, sts, waitMs) in steps)
             {
                 System.Threading.Thread.Sleep(waitMs);
@@ -38,6 +39,7 @@ namespace Reclipboard.Tests
         public void KeyBetweenTheReleases_DoesNotFire()
         {
             Assert.Equal(0, CtlCtlCount((CTRL, mkUP, 0), (KEY_A, mkDOWN, 20), (KEY_A, mkUP, 20), (CTRL, mkUP, 20)));
+            Assert.Equal(0, CtlCtlCount((CTRL, mkUP, 0), (ESC, mkDOWN, 20), (ESC, mkUP, 20), (CTRL, mkUP, 20)));
         }
 
         [Fact]

@@ -66,6 +66,14 @@ namespace Reclipboard.Tests
         }
 
         [Fact]
+        public void ForceDirectories_CreatesTheGivenFolder_WithoutATrailingSeparator()
+        {
+            var dir = TestEnv.NewDir() + "log/made";
+            TFileUtils.ForceDirectories(dir);
+            Assert.True(Directory.Exists(dir));
+        }
+
+        [Fact]
         public void ClipboardText_IsRecordedOnce_AndEmptyClipboardNothing()
         {
             var dir = TestEnv.NewDir();

@@ -37,6 +37,7 @@ namespace Reclipboard.Models {
         case 27: {  //esc
             if ( OnEscapeKey != null ) {
               _CtlCount = 0;
+              _CtlInterval = TDateTimeUtils.DateTimeZero;   // Ctrl, Esc, Ctrl does not fire either
               OnEscapeKey ( this, new EventArgs() );
             }
             break;

@@ -61,7 +61,12 @@ namespace Reclipboard.Observers
         private TTaskbarController _TaskbarController;                              // トレイアイコンの実装
         #endregion
         #region Methods - Constructor
-        public Form _ParentForm;                                // _TaskbarController 表示に渡すために必要。
+        Form _parentForm;
+        public Form _ParentForm                                 // _TaskbarController 表示に渡すために必要。
+        {
+            get => _parentForm;
+            set { _parentForm = value; _TaskbarController.ParentForm(value); }
+        }
         public event EventHandler OnMainTimerEvent;             // Init 時にイベント代入。 
         public event EventHandler OnQuitReq;                    // Init 時にイベント代入。 
 
@@ -389,13 +394,15 @@ namespace Reclipboard.Observers
 
         #region Close
         /// <summary>
-        /// Unhooks the global keyboard and mouse hooks. Dispose releases only the keyboard hook.
+        /// Stops the clipboard polling timer and unhooks the global keyboard and mouse hooks, as
+        /// Dispose does; Close also removes the tray icon.
         /// </summary>
         public void Close()
         {
             _TaskbarController.Close();
             _InterceptKeyboard.UnHook();
             _MouseHook.UnHook();
+            _MainTimer.Stop();
         }
 
         public void Dispose()
@@ -403,6 +410,8 @@ namespace Reclipboard.Observers
             try
             {
                 _InterceptKeyboard.UnHook();
+                _MouseHook.UnHook();
+                _MainTimer.Stop();
             }
             catch (Exception)
             {

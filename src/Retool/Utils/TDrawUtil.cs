@@ -60,8 +60,8 @@ namespace Retool.Utils
             {
                 Bitmap bmp32bppRgb = new(point.X, point.Y, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
                 bmp32bppRgb.MakeTransparent();
-                Graphics g = Graphics.FromImage(bmp32bppRgb);
-                Bitmap? bmp = new(image);
+                using Graphics g = Graphics.FromImage(bmp32bppRgb);
+                using Bitmap? bmp = new(image);
                 bmp.MakeTransparent();
                 g.DrawImage(bmp, 5, 5, point.X - 10, point.Y - 10);
                 return bmp32bppRgb;

@@ -28,13 +28,14 @@ namespace Retool.Utils
         /// <returns>Returns an empty list when processing fails.</returns> 
         public static IList<DirectoryInfo> PathToDirectoryList(string pathName)
         {
-            IList<DirectoryInfo> dirs = new List<DirectoryInfo>();
+            List<DirectoryInfo> dirs = new List<DirectoryInfo>();
             try
             {
                 if (pathName.Length > 0)
                 {
                     string dirRoot = Directory.GetDirectoryRoot(pathName); // C:\
-                    string p = pathName;
+                    // With a trailing separator the first parent is pathName itself.
+                    string p = pathName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
                     while (dirRoot != p)
                     {
                         DirectoryInfo? pDir = Directory.GetParent(p);
@@ -350,7 +351,7 @@ namespace Retool.Utils
             }
             catch (Exception)
             {
-
+                throw;
             }
             return strings;
         }
@@ -391,6 +392,7 @@ namespace Retool.Utils
             }
             catch (Exception)
             {
+                throw;
             }
             return "";
         }
@@ -415,6 +417,7 @@ namespace Retool.Utils
             catch (Exception ex)
             {
                 Console.WriteLine(ex);
+                throw;
             }
         }
     }

@@ -30,6 +30,7 @@ namespace Retool.Utils
         public void AppendLog(string logMessage)
         {
             Console.WriteLine(logMessage);
+            if (_LogOutFlg == 2) { return; }    // 2: Console only
             string filePath = string.Format("{0}{1}", _LogDirectory, _LogFileName);
             string[] logMessages = { string.Format("{0:HH:mm:ss.fff}\t{1}", DateTime.Now, logMessage) };
             System.IO.File.AppendAllLines(filePath, logMessages);
@@ -233,7 +234,7 @@ namespace Retool.Utils
             {
                 Append(ex.Message, 1);
             }
-            return null;
+            return Task.CompletedTask;
         }
         public static async void DelLog(int expiredMonth)
         {

@@ -79,6 +79,7 @@ namespace Retool.Utils
                         if (firstFlg)
                         {
                             firstFlg = false;
+                            foreach (var other in process.Skip(1)) { other.Dispose(); }
                             return process[0];
                         }
                     }
@@ -118,7 +119,7 @@ namespace Retool.Utils
         /// <param name="secretKey"></param>
         public static string CreateSignature(string inputStr, string secretKey)
         {
-            HMACSHA256 HMACSHA = new(System.Text.Encoding.UTF8.GetBytes(secretKey));
+            using HMACSHA256 HMACSHA = new(System.Text.Encoding.UTF8.GetBytes(secretKey));
             byte[] computedHashBytes = HMACSHA.ComputeHash(System.Text.Encoding.UTF8.GetBytes(inputStr));
             return Convert.ToBase64String(computedHashBytes);
         }
