@@ -32,7 +32,6 @@ namespace Reclipboard.Models {
     /// Ctrl is handled only on mkUP.
     /// </summary>
     public void KeyCtrlShiftChange ( int iKey, TMouseUpDown keySts ) {
-      _ = DateTime.Now;
       switch ( iKey ) {
         case 27: {  //esc
             if ( OnEscapeKey != null ) {
@@ -108,7 +107,6 @@ namespace Reclipboard.Models {
     /// </summary>
     void CtrlKeyboardCounterTimeTick ( object? sender, EventArgs e ) {
       try {
-        _ = DateTime.Now;
         if ( sender is System.Windows.Forms.Timer tr ) {
           tr.Stop();
           if ( OnCtlCtl != null && _CtlCount >= 1 ) {

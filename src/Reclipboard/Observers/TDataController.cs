@@ -425,7 +425,7 @@ namespace Reclipboard.Observers
             try {
                 // A zero date means "now", so callers can omit the timestamp.
                 if (insdate == TDateTimeUtils.DateTimeZero) insdate = TDateTimeUtils.Now();
-                string sdtStr = insdate.ToString("yyyy-MM-dd HH:mm:ss") ?? "";
+                string sdtStr = insdate.ToString("yyyy-MM-dd HH:mm:ss");
                 // The timestamp goes through SQLite DATETIME() so that the stored format matches
                 // the one GetClipboardAndTemplateList parses.
                 sql = sql + " values('" + StrToSQLText(clipText) + "'," + "DATETIME('" + sdtStr + "'))";
@@ -455,8 +455,7 @@ namespace Reclipboard.Observers
                 {
                     if (s >= threshold)
                     {
-                        DateTime d1 = d.Item2;
-                        rec += DeleteClipAndTemplate(d1, tableName);
+                        rec += DeleteClipAndTemplate(d.Item2, tableName);
                     }
                     s++;
                 }
@@ -482,7 +481,7 @@ namespace Reclipboard.Observers
                 var sql = "delete from " + tableName + " ";
                 if (d1 != TDateTimeUtils.DateTimeZero)
                 {
-                    var d1Str = d1.ToString("yyyy-MM-dd HH:mm:ss") ?? "";
+                    var d1Str = d1.ToString("yyyy-MM-dd HH:mm:ss");
                     sql = sql + " where ins_datetime = DATETIME('" + d1Str + "')";
                 }
                 return ExecSQL(sql);
@@ -505,7 +504,6 @@ namespace Reclipboard.Observers
                 {
                     sql = string.Format("{0} limit {1}", sql, limit);
                 }
-                int iCount = 0;
                 List<(string, DateTime)> rec = new List<(string, DateTime)>();
                 ExecQuery((r) =>
                 {
@@ -525,7 +523,6 @@ namespace Reclipboard.Observers
                                 }
                             }
                             rec.Add((s, d));
-                            iCount++;
                         }
                         return true;
                     }

@@ -205,7 +205,7 @@ namespace Reclipboard.Observers
                     var reli2 = _DataController.GetClipboardAndTemplateList(_DataController._TemplateStrTableName); // テンプレートテーブル取得
                     _TaskbarController.MakeNotifyMenu(reli1, reli2);
                     // マルチモニターサポート アプリ内的に考える。
-                    float nowScale = TDrawUtil.GetScaleFactorForPoint(new Point(_KeyboardBuff._LastMousePoint.X, _KeyboardBuff._LastMousePoint.Y));
+                    float nowScale = TDrawUtil.GetScaleFactorForPoint(_KeyboardBuff._LastMousePoint);
                     Point a_point = new Point(
                         ((int)(_KeyboardBuff._LastMousePoint.X / nowScale)), ((int)(_KeyboardBuff._LastMousePoint.Y / nowScale))
                         );
@@ -222,7 +222,7 @@ namespace Reclipboard.Observers
         {
             try
             {
-                _KeyboardBuff._LastMousePoint = new Point(e.Point.X, e.Point.Y);
+                _KeyboardBuff._LastMousePoint = e.Point;
             }
             catch (Exception) { }
         }
@@ -316,11 +316,6 @@ namespace Reclipboard.Observers
         {
             try
             {
-                if (e.KeyCode >= 65 && e.KeyCode <= 90)
-                {
-                    KeysConverter kc = new KeysConverter();
-                    var strKey = kc.ConvertToString(e.KeyCode);
-                }
                 _KeyboardBuff.KeyCtrlShiftChange(e.KeyCode, TKeyboardBuff.TMouseUpDown.mkDOWN);
             }
             catch (Exception) { }

@@ -80,8 +80,7 @@ namespace Retool.Utils
                 IntPtr monitor = TWin32Api.MonitorFromWindow(IntPtr.Zero, 2u);
                 uint dpiX, dpiY; // out parameters
                 TWin32Api.GetDpiForMonitor(monitor, 0, out dpiX, out dpiY); // 0 = MDT_EFFECTIVE_DPI
-                dpiY = dpiX; // use dpiX as the effective DPI for the monitor
-                return dpiY;
+                return dpiX; // use dpiX as the effective DPI for the monitor
             }
             catch (Exception ex)
             {
@@ -99,7 +98,7 @@ namespace Retool.Utils
             uint dpiX, dpiY; // out parameters
             if (TWin32Api.GetDpiForMonitor(monitor, 0, out dpiX, out dpiY) == 0) // 0 = MDT_EFFECTIVE_DPI, S_OK = 0
             {
-                float scaleFactor = (float)dpiX / 96f; // calculate scale factor based on DPI (96 = default DPI for Windows)
+                float scaleFactor = dpiX / 96f; // calculate scale factor based on DPI (96 = default DPI for Windows)
                 if (scaleFactor == 1)
                 { // if scale factor is 1 (no scaling), try another method
 #pragma warning disable CA1416 // プラットフォームの互換性を検証
@@ -129,7 +128,7 @@ namespace Retool.Utils
             }
             catch (Exception ex)
             {
-                TLogger.Append(ex.Message ?? "", 1);
+                TLogger.Append(ex.Message, 1);
             }
         }
     }

@@ -116,7 +116,7 @@ namespace Retool.Utils
         public static bool PathExists<T1>(ref T1 info) where T1 : FileSystemInfo
         {
             if (info is null) { return false; }
-            return info.Exists ? true : false;
+            return info.Exists;
         }
         /// <summary>
         /// Determine if the file exists.
