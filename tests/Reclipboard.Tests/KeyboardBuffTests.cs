@@ -1,6 +1,6 @@
 using Reclipboard.Models;
 using Xunit;
-using static Reclipboard.Models.TKeyboardBuff.TMouseUpDown;
+using static Reclipboard.Models.TKeyboardBuff.TKeyUpDown;
 
 namespace Reclipboard.Tests
 {
@@ -14,7 +14,7 @@ namespace Reclipboard.Tests
         /// <summary>
         /// Each step: a key code, up or down, and the wait before it. Returns how often OnCtlCtl fired.
         /// </summary>
-        static int CtlCtlCount(params (int key, TKeyboardBuff.TMouseUpDown sts, int waitMs)[] steps)
+        static int CtlCtlCount(params (int key, TKeyboardBuff.TKeyUpDown sts, int waitMs)[] steps)
         {
             var buff = new TKeyboardBuff();
             int fired = 0;

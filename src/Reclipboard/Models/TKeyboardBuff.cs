@@ -18,7 +18,7 @@ namespace Reclipboard.Models {
     int _CtlCount;
     DateTime _CtlInterval = TDateTimeUtils.DateTimeZero;
 
-    public enum TMouseUpDown { mkUP, mkDOWN };
+    public enum TKeyUpDown { mkUP, mkDOWN };
 
     public bool IsShiftKey { get; set; }
     public bool IsAltKey { get; set; }
@@ -31,7 +31,7 @@ namespace Reclipboard.Models {
     /// keySts is compared against mkDOWN for Shift, Alt and Win, so any mkUP clears their flag;
     /// Ctrl is handled only on mkUP.
     /// </summary>
-    public void KeyCtrlShiftChange ( int iKey, TMouseUpDown keySts ) {
+    public void KeyCtrlShiftChange ( int iKey, TKeyUpDown keySts ) {
       switch ( iKey ) {
         case 27: {  //esc
             if ( OnEscapeKey != null ) {
@@ -43,17 +43,17 @@ namespace Reclipboard.Models {
           }
         case 91:
         case 92: {  // win キー
-            IsWinKey = keySts == TMouseUpDown.mkDOWN;
+            IsWinKey = keySts == TKeyUpDown.mkDOWN;
             break;
           }
         case 160:   //左Shift
         case 161: { //右Shift
-            IsShiftKey = keySts == TMouseUpDown.mkDOWN;
+            IsShiftKey = keySts == TKeyUpDown.mkDOWN;
             break;
           }
         case 162:  //左ctrl
         case 163: {  //右ctrl
-            if ( keySts == TMouseUpDown.mkUP ) {
+            if ( keySts == TKeyUpDown.mkUP ) {
               DateTime dtNow = TDateTimeUtils.Now();
               double dInterVal = ( dtNow - _CtlInterval ).TotalMilliseconds;
 
@@ -64,7 +64,7 @@ namespace Reclipboard.Models {
                 IsCtrlKey = false;
               }
               if ( !IsCtrlKey ) {
-                IsCtrlKey = keySts == TMouseUpDown.mkUP;
+                IsCtrlKey = keySts == TKeyUpDown.mkUP;
                 _CtlInterval = DateTime.Now;
                 _CtlCount = 0;
               } else {
@@ -88,7 +88,7 @@ namespace Reclipboard.Models {
           }
         case 164:   //左Alt
         case 165: { //右Alt
-            IsAltKey = keySts == TMouseUpDown.mkDOWN;
+            IsAltKey = keySts == TKeyUpDown.mkDOWN;
             break;
           }
         // Any other key between the two Ctrl releases clears the count and the last release time,

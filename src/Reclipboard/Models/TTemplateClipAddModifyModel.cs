@@ -11,10 +11,10 @@ namespace Reclipboard.Models {
     /// <summary>
     /// Holds one template add, modify or remove with its text and time.
     /// </summary>
-    public TTemplateClipAddModifyModel ( string txt, TTemplateClipAddModifyMode mode, System.DateTime dt1 ) {
+    public TTemplateClipAddModifyModel ( string txt, TTemplateClipAddModifyMode mode, System.DateTime insDate ) {
       _ClipText = txt;
       _Mode = mode;
-      _InsDate = dt1;
+      _InsDate = insDate;
     }
 
     public string _ClipText { get; set; } = "";

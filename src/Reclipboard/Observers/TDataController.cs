@@ -51,14 +51,14 @@ namespace Reclipboard.Observers
             _initVisualizedDataCount = GetConfigurationInt("visualizeddata_count");
             this.LogSetting();
             // アプリローカルディレクトリ設定
-            string appLocalJosnFile = _LocalAppPath + TSystemUtils.GetProductName + ".json";
+            string appLocalJsonFile = _LocalAppPath + TSystemUtils.GetProductName + ".json";
             // If there is no local settings file, the count from appsettings is used. MyJsonPath
             // is filled in either way, so LocalJsonSave always has a target path.
-            var json2 = TJsonConverter.ReadLocalJsonFileToStrct<TLocalAppConf>(appLocalJosnFile);
+            var localConf = TJsonConverter.ReadLocalJsonFileToStruct<TLocalAppConf>(appLocalJsonFile);
             // jsonデータが存在しない場合、json初期設定
-            if (json2 != null)
+            if (localConf != null)
             {
-                _LocalJson = json2;
+                _LocalJson = localConf;
             }
             else
             {
@@ -66,7 +66,7 @@ namespace Reclipboard.Observers
             }
             if (string.IsNullOrEmpty(_LocalJson.MyJsonPath))
             {
-                _LocalJson.MyJsonPath = appLocalJosnFile;
+                _LocalJson.MyJsonPath = appLocalJsonFile;
             }
         }
 
@@ -92,11 +92,11 @@ namespace Reclipboard.Observers
                 var json = TJsonConverter.StructToJsonStr<TLocalAppConf>(_LocalJson);
                 if (!string.IsNullOrEmpty(json))
                 {
-                    var list1 = new List<string>() { json };
+                    var lines = new List<string>() { json };
                     // The old file is deleted first so that the new content replaces it
                     // completely.
                     if (File.Exists(_LocalJson.MyJsonPath)) File.Delete(_LocalJson.MyJsonPath);
-                    TFileUtils.StrToFileOut(_LocalJson.MyJsonPath, list1);
+                    TFileUtils.StrToFileOut(_LocalJson.MyJsonPath, lines);
                 }
             }
             catch (Exception)
@@ -553,7 +553,7 @@ namespace Reclipboard.Observers
                 orgPath = orgPath.Contains("~") ? orgPath.Replace("~", TFileUtils.GetMyDirPath()) : orgPath;
                 // {xx} 変換
                 var localAppData = TFileUtils.GetDocumentDirPath(Environment.SpecialFolder.LocalApplicationData);
-                var userDictionary = TFileUtils.GetDocumentDirPath(Environment.SpecialFolder.UserProfile);
+                var userProfile = TFileUtils.GetDocumentDirPath(Environment.SpecialFolder.UserProfile);
                 var mydocument = TFileUtils.GetDocumentDirPath();
                 if (orgPath.Contains("{") || orgPath.Contains("}"))
                 {
@@ -572,7 +572,7 @@ namespace Reclipboard.Observers
                 if (orgPath.Contains("%"))
                 {
                     orgPath = orgPath.Replace("%LOCALAPPDATA%", localAppData);
-                    orgPath = orgPath.Replace("%HOMEPATH%", userDictionary);
+                    orgPath = orgPath.Replace("%HOMEPATH%", userProfile);
                     orgPath = orgPath.Replace("%shell:local documents%", mydocument);
                 }
                 orgPath = orgPath.Replace('/', System.IO.Path.DirectorySeparatorChar);

@@ -36,9 +36,9 @@ namespace Reclipboard.Observers
         #region クラス拡張 その３ 日本語表示修正対応
         static private void LocalizeJP()
         {
-            var _CultureJp = new CultureInfo("ja-JP", true);
-            _CultureJp.DateTimeFormat.Calendar = new GregorianCalendar(GregorianCalendarTypes.Localized);
-            System.Threading.Thread.CurrentThread.CurrentCulture = _CultureJp;
+            var cultureJp = new CultureInfo("ja-JP", true);
+            cultureJp.DateTimeFormat.Calendar = new GregorianCalendar(GregorianCalendarTypes.Localized);
+            System.Threading.Thread.CurrentThread.CurrentCulture = cultureJp;
         }
         #endregion
 
@@ -201,15 +201,15 @@ namespace Reclipboard.Observers
                 TWin32Api.SetForegroundWindow(_TaskbarController._NotifyIcon.ContextMenuStrip.Handle);  // フォーカスをアプリケーションウインドウに切り替える。(メニュー操作で戻ってこれるように)
                 if (ShortcutPtn())
                 {
-                    var reli1 = _DataController.GetClipboardAndTemplateList(_DataController._TableName); // DB からレコードリスト取得 
-                    var reli2 = _DataController.GetClipboardAndTemplateList(_DataController._TemplateStrTableName); // テンプレートテーブル取得
-                    _TaskbarController.MakeNotifyMenu(reli1, reli2);
+                    var clipList = _DataController.GetClipboardAndTemplateList(_DataController._TableName); // DB からレコードリスト取得 
+                    var templateList = _DataController.GetClipboardAndTemplateList(_DataController._TemplateStrTableName); // テンプレートテーブル取得
+                    _TaskbarController.MakeNotifyMenu(clipList, templateList);
                     // マルチモニターサポート アプリ内的に考える。
                     float nowScale = TDrawUtil.GetScaleFactorForPoint(_KeyboardBuff._LastMousePoint);
-                    Point a_point = new Point(
+                    Point menuPoint = new Point(
                         ((int)(_KeyboardBuff._LastMousePoint.X / nowScale)), ((int)(_KeyboardBuff._LastMousePoint.Y / nowScale))
                         );
-                    _TaskbarController._NotifyIcon.ContextMenuStrip.Show(a_point);
+                    _TaskbarController._NotifyIcon.ContextMenuStrip.Show(menuPoint);
                 }
             }
             catch (Exception r)
@@ -304,7 +304,7 @@ namespace Reclipboard.Observers
                         }
                     }
                 }
-                _KeyboardBuff.KeyCtrlShiftChange(e.KeyCode, TKeyboardBuff.TMouseUpDown.mkUP);
+                _KeyboardBuff.KeyCtrlShiftChange(e.KeyCode, TKeyboardBuff.TKeyUpDown.mkUP);
             }
             catch (Exception) { }
         }
@@ -316,7 +316,7 @@ namespace Reclipboard.Observers
         {
             try
             {
-                _KeyboardBuff.KeyCtrlShiftChange(e.KeyCode, TKeyboardBuff.TMouseUpDown.mkDOWN);
+                _KeyboardBuff.KeyCtrlShiftChange(e.KeyCode, TKeyboardBuff.TKeyUpDown.mkDOWN);
             }
             catch (Exception) { }
         }

@@ -8,12 +8,12 @@ namespace Retool.Utils
 {
     public class TDrawUtil
     {
-        public const string DEF_PANEL_BACK_COOR_DARK = "#3D3D3D";
-        public const string DEF_PANEL_BACK_COOR_LIGHT = "#F3F3F3";
+        public const string DEF_PANEL_BACK_COLOR_DARK = "#3D3D3D";
+        public const string DEF_PANEL_BACK_COLOR_LIGHT = "#F3F3F3";
         public const string DEF_DARKMODE_EXPLORER = "DarkMode_Explorer";
         public static string ? IsDarkExplorer(bool lightMode) => lightMode ? null : DEF_DARKMODE_EXPLORER;
-        public static Color PanelBackColorDark => StrToColor(DEF_PANEL_BACK_COOR_DARK);
-        public static Color PanelBackColorLight => StrToColor(DEF_PANEL_BACK_COOR_LIGHT);
+        public static Color PanelBackColorDark => StrToColor(DEF_PANEL_BACK_COLOR_DARK);
+        public static Color PanelBackColorLight => StrToColor(DEF_PANEL_BACK_COLOR_LIGHT);
         public static void ControlsAll<T>(Control c1, Action<T> action1) where T : Component
         {
             try

@@ -62,8 +62,8 @@ namespace Retool.Utils
         {
             try
             {
-                var _dirs = PathToDirectoryList(fullPathDirName);
-                foreach (DirectoryInfo dir in _dirs)
+                var dirs = PathToDirectoryList(fullPathDirName);
+                foreach (DirectoryInfo dir in dirs)
                 {
                     if (!Directory.Exists(dir.FullName))
                     {

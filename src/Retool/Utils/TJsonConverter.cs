@@ -136,7 +136,7 @@ namespace Retool.Utils
             return "";
         }
         #endregion
-        public static T? ReadLocalJsonFileToStrct<T>(string jsonPath) where T : class
+        public static T? ReadLocalJsonFileToStruct<T>(string jsonPath) where T : class
         {
             try
             {

@@ -176,7 +176,7 @@ namespace Retool.Utils
                 }
                 catch (Exception ex)
                 {
-                    TLogger.Append("GetCompanyName " + ex.Message, 1);
+                    TLogger.Append("GetProductName " + ex.Message, 1);
                 }
                 return "";
             }
