@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Forms;
 using Retool.Utils;
 
 namespace Reclipboard.Models {
@@ -33,7 +34,7 @@ namespace Reclipboard.Models {
     /// </summary>
     public void KeyCtrlShiftChange ( int iKey, TKeyUpDown keySts ) {
       switch ( iKey ) {
-        case 27: {  //esc
+        case (int)Keys.Escape: {  //esc
             if ( OnEscapeKey != null ) {
               _CtlCount = 0;
               _CtlInterval = TDateTimeUtils.DateTimeZero;   // Ctrl, Esc, Ctrl does not fire either
@@ -41,18 +42,18 @@ namespace Reclipboard.Models {
             }
             break;
           }
-        case 91:
-        case 92: {  // win キー
+        case (int)Keys.LWin:
+        case (int)Keys.RWin: {  // win キー
             IsWinKey = keySts == TKeyUpDown.mkDOWN;
             break;
           }
-        case 160:   //左Shift
-        case 161: { //右Shift
+        case (int)Keys.LShiftKey:   //左Shift
+        case (int)Keys.RShiftKey: { //右Shift
             IsShiftKey = keySts == TKeyUpDown.mkDOWN;
             break;
           }
-        case 162:  //左ctrl
-        case 163: {  //右ctrl
+        case (int)Keys.LControlKey:  //左ctrl
+        case (int)Keys.RControlKey: {  //右ctrl
             if ( keySts == TKeyUpDown.mkUP ) {
               DateTime dtNow = TDateTimeUtils.Now();
               double dInterVal = ( dtNow - _CtlInterval ).TotalMilliseconds;
@@ -86,8 +87,8 @@ namespace Reclipboard.Models {
             }
             break;
           }
-        case 164:   //左Alt
-        case 165: { //右Alt
+        case (int)Keys.LMenu:   //左Alt
+        case (int)Keys.RMenu: { //右Alt
             IsAltKey = keySts == TKeyUpDown.mkDOWN;
             break;
           }

@@ -283,7 +283,7 @@ namespace Reclipboard.Observers
         {
             try
             {
-                if (e.KeyCode >= 65 && e.KeyCode <= 90)
+                if (e.KeyCode >= (int)Keys.A && e.KeyCode <= (int)Keys.Z)
                 {
                     // Any letter key closes the open menu.
                     _TaskbarController._NotifyIcon.ContextMenuStrip.Hide();

@@ -33,7 +33,7 @@ namespace Retool.Utils
             }
             catch (Exception ex)
             {
-                TLogger.Append("ControlsAll " + ex.Message, 1);
+                TLogger.Append("ControlsAll " + ex.Message, TLogger.TType.tError);
             }
         }
         public static Color StrToColor(string s)
@@ -45,7 +45,7 @@ namespace Retool.Utils
             }
             catch (Exception ex)
             {
-                TLogger.Append("StrToColor " + ex.Message, 1);
+                TLogger.Append("StrToColor " + ex.Message, TLogger.TType.tError);
                 return Color.Black;
             }
             return c1;
@@ -84,7 +84,7 @@ namespace Retool.Utils
             }
             catch (Exception ex)
             {
-                TLogger.Append("GetDpiForMonitor " + ex.Message, 1);
+                TLogger.Append("GetDpiForMonitor " + ex.Message, TLogger.TType.tError);
             }
             return 96u; // default DPI for Windows
         }
@@ -128,7 +128,7 @@ namespace Retool.Utils
             }
             catch (Exception ex)
             {
-                TLogger.Append(ex.Message, 1);
+                TLogger.Append(ex.Message, TLogger.TType.tError);
             }
         }
     }

@@ -187,7 +187,7 @@ namespace Retool.Utils
                 }
                 catch (Exception ex)
                 {
-                    TLogger.Append("DirGetFileNames " + path + "\t" + ex.Message, 1);
+                    TLogger.Append("DirGetFileNames " + path + "\t" + ex.Message, TLogger.TType.tError);
                 }
             }
             return [];
@@ -222,7 +222,7 @@ namespace Retool.Utils
             }
             catch (Exception ex)
             {
-                TLogger.Append("PathToFileInfoList " + pathName + "\t" + ex.Message, 1);
+                TLogger.Append("PathToFileInfoList " + pathName + "\t" + ex.Message, TLogger.TType.tError);
             }
             return FileInfoList;
         }

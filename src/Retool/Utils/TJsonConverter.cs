@@ -42,7 +42,7 @@ namespace Retool.Utils
             }
             catch (Exception ex)
             {
-                TLogger.Append(ex.Message, 1);
+                TLogger.Append(ex.Message, TLogger.TType.tError);
                 return null;
             }
         }
@@ -61,7 +61,7 @@ namespace Retool.Utils
             }
             catch (Exception ex)
             {
-                TLogger.Append(ex.Message, 1);
+                TLogger.Append(ex.Message, TLogger.TType.tError);
                 return null;
             }
         }
@@ -131,7 +131,7 @@ namespace Retool.Utils
             }
             catch (Exception ex)
             {
-                TLogger.Append("StructToJsonStr = " + ex.Message, 1);
+                TLogger.Append("StructToJsonStr = " + ex.Message, TLogger.TType.tError);
             }
             return "";
         }
@@ -145,7 +145,7 @@ namespace Retool.Utils
             }
             catch (Exception ex)
             {
-                TLogger.Append("ReadLocalJsonFile" + "\t" + ex.Message, 1);
+                TLogger.Append("ReadLocalJsonFile" + "\t" + ex.Message, TLogger.TType.tError);
             }
             return null;
         }
@@ -158,7 +158,7 @@ namespace Retool.Utils
             }
             catch (Exception ex)
             {
-                TLogger.Append("DictSerialize" + "\t" + ex.Message, 1);
+                TLogger.Append("DictSerialize" + "\t" + ex.Message, TLogger.TType.tError);
             }
             return str;
         }

@@ -174,7 +174,7 @@ namespace Retool.Utils
             }
             catch (Exception ex)
             {
-                Append("TextStaticEncrypt " + ex.Message, 1);
+                Append("TextStaticEncrypt " + ex.Message, TType.tError);
             }
             return s;
         }
@@ -226,13 +226,13 @@ namespace Retool.Utils
                     }
                     catch (Exception ex)
                     {
-                        Append(ex.Message, 1);
+                        Append(ex.Message, TType.tError);
                     }
                 });
             }
             catch (Exception ex)
             {
-                Append(ex.Message, 1);
+                Append(ex.Message, TType.tError);
             }
             return Task.CompletedTask;
         }
@@ -244,7 +244,7 @@ namespace Retool.Utils
             }
             catch (Exception ex)
             {
-                Append(ex.Message, 1);
+                Append(ex.Message, TType.tError);
             }
         }
     }

@@ -176,7 +176,7 @@ namespace Retool.Utils
                 }
                 catch (Exception ex)
                 {
-                    TLogger.Append("GetProductName " + ex.Message, 1);
+                    TLogger.Append("GetProductName " + ex.Message, TLogger.TType.tError);
                 }
                 return "";
             }
@@ -198,7 +198,7 @@ namespace Retool.Utils
                 }
                 catch (Exception ex)
                 {
-                    TLogger.Append("GetCompanyName " + ex.Message, 1);
+                    TLogger.Append("GetCompanyName " + ex.Message, TLogger.TType.tError);
                 }
                 return "";
             }
