@@ -33,7 +33,7 @@ namespace Reclipboard.Observers
     /// </summary>
     public class TMainObserver : IDisposable
     {
-        #region クラス拡張 その３ 日本語表示修正対応
+        #region 日本語表示修正対応
         static private void LocalizeJP()
         {
             var cultureJp = new CultureInfo("ja-JP", true);
@@ -75,9 +75,9 @@ namespace Reclipboard.Observers
             LocalizeJP();                           // 日本語日時表記システムの旧表記修正
             TLogger._LogDirName = _DataController._LogDir;
             #region キーボード イベント登録 を有効にする
-            _InterceptKeyboard.KeyDownEvent += new TInterceptKeyboard.KeyEventHandler(_InterceptKeyboard_KeyDownEvent);     // 追加
-            _InterceptKeyboard.KeyUpEvent += new TInterceptKeyboard.KeyEventHandler(_InterceptKeyboard_KeyUpEvent);         // 追加
-            _InterceptKeyboard.Hook();                                                                                      // 追加
+            _InterceptKeyboard.KeyDownEvent += new TInterceptKeyboard.KeyEventHandler(_InterceptKeyboard_KeyDownEvent);
+            _InterceptKeyboard.KeyUpEvent += new TInterceptKeyboard.KeyEventHandler(_InterceptKeyboard_KeyUpEvent);
+            _InterceptKeyboard.Hook();
             #endregion
             #region 監視スレッド
             // The first tick comes after 100 ms. Each tick then resets the interval to 1000 ms, so
